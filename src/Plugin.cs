@@ -16,7 +16,7 @@ namespace NoDynamitePlayerDamage
     //
     // Damage is server-authoritative, so this MUST run on the lobby host.
 
-    [BepInPlugin(Guid, Name, "1.0.0")]
+    [BepInPlugin(Guid, Name, Version)]
     [BepInProcess("How to Fish.exe")]
     public class Plugin : BaseUnityPlugin
     {
